@@ -134,7 +134,7 @@ public static class Program
 		player.setActivefalse();
 		bool off = !(bool)Private(player, "showsniperview");
 		player.sniperViewTrue2();
-		Print(14, $"sniper view on {sniper}; off {off}, isSnipper {PlayerRotation.isSnipper}; on again {Private(player, "showsniperview")}, last hit's collider enabled {player.hit.collider.enabled}");
+		Print(14, $"sniper view on {sniper}; off {off}, isSnipper {PlayerRotation.isSnipper}; sniperViewTrue2 on again {Private(player, "showsniperview")}");
 
 		player.StartGameAgain();
 		player.loadResources();

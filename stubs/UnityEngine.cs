@@ -32,7 +32,7 @@ namespace UnityEngine
 				script.Send("Start");
 			}
 			Send("Update");
-			foreach (var timer in timers.Where(t => t.time <= Time.time + 0.0001f && t.frame < Time.frameCount).OrderBy(t => t.time).ToList())
+			foreach (var timer in timers.Where(t => t.time <= Time.time + 0.001f && t.frame < Time.frameCount).OrderBy(t => t.time).ToList())
 			{
 				if (timers.Remove(timer))
 				{
