@@ -34,7 +34,7 @@ public class PlayerRotation : MonoBehaviour {
 	public int rlGunBurst = 1;
 	public int timeReload;
 	public int DtimeReload;
-	public int DFireTime;
+	public float DFireTime;
 	public int countReload = 90;
 	public int counterRL = 2;
 
@@ -223,10 +223,7 @@ public class PlayerRotation : MonoBehaviour {
 			{
 				if(Time.time > DFireTime)
 				{
-					// DFireTime is an int, so the cooldown is truncated. At Time.time 3.7,
-					// DFireTime becomes 4, which allows the next shot after about 0.3 s rather
-					// than a full second.
-					DFireTime = (int)(Time.time + 1);
+					DFireTime = Time.time + 1;
 					if(PlayerPrefs.GetString("SoundOn")=="True")
 					AudioSource.PlayClipAtPoint (EmptyBurstSound, transform.position);
 				}
@@ -239,7 +236,7 @@ public class PlayerRotation : MonoBehaviour {
 			{
 				if(Time.time > DFireTime)
 				{
-					DFireTime = (int)(Time.time + 1);
+					DFireTime = Time.time + 1;
 					if(PlayerPrefs.GetString("SoundOn")=="True")
 					AudioSource.PlayClipAtPoint (EmptyBurstSound, transform.position);
 				}
@@ -248,7 +245,7 @@ public class PlayerRotation : MonoBehaviour {
 			{
 				if(Time.time > DFireTime)
 				{
-					DFireTime = (int)(Time.time + 1);
+					DFireTime = Time.time + 1;
 					StartCoroutine(CameraJerk());
 				}
 			}
@@ -284,7 +281,7 @@ public class PlayerRotation : MonoBehaviour {
 			{
 				if(Time.time > DFireTime)
 				{
-					DFireTime = (int)(Time.time + 1);
+					DFireTime = Time.time + 1;
 					if(PlayerPrefs.GetString("SoundOn")=="True")
 					AudioSource.PlayClipAtPoint (EmptyBurstSound, transform.position);
 				}
@@ -296,7 +293,7 @@ public class PlayerRotation : MonoBehaviour {
 			{
 				if(Time.time > DFireTime)
 				{
-					DFireTime = (int)(Time.time + 1);
+					DFireTime = Time.time + 1;
 					if(PlayerPrefs.GetString("SoundOn")=="True")
 					AudioSource.PlayClipAtPoint (EmptyBurstSound, transform.position);
 				}
@@ -305,7 +302,7 @@ public class PlayerRotation : MonoBehaviour {
 			{
 				if(Time.time > DFireTime)
 				{
-					DFireTime = (int)(Time.time + 1);
+					DFireTime = Time.time + 1;
 					StartCoroutine(CameraJerk());
 				}
 			}
@@ -348,9 +345,7 @@ public class PlayerRotation : MonoBehaviour {
 		{
 			if(Time.time > DFireTime)
 			{
-				// This has the same int truncation. At Time.time 3.2 the result is 3, which allows
-				// the next shot at once, while at 3.7 it becomes 4.
-				DFireTime = (int)(Time.time + 0.5f);
+				DFireTime = Time.time + 0.5f;
 		
 				if(DplayerGunBurst > 0)
 				{
@@ -516,17 +511,18 @@ public class PlayerRotation : MonoBehaviour {
 				if(hit.collider.tag=="MiniTank")
 				{     
 					// The explosion waits 0.2 s to roughly match the rocket's flight.
+					RaycastHit tankHit = hit;
 					yield return new WaitForSeconds(0.2f);
-					explosion = (GameObject)Instantiate (prefabExplosion, hit.point, transform.rotation);
+					explosion = (GameObject)Instantiate (prefabExplosion, tankHit.point, transform.rotation);
 					Destroy (explosion, 2);
 					if(PlayerPrefs.GetString("SoundOn")=="True")
 					AudioSource.PlayClipAtPoint (explosionSound, transform.position);
-					hit.collider.enabled = false;
+					tankHit.collider.enabled = false;
 					// After a tank is destroyed, the weapon switches back to the machine gun.
 					SelWeapon = WEAPON_GUN;
 					changeWeapon();
 					Destroy (prefebRL, 1);
-					Destroy(hit.collider.gameObject);     
+					Destroy(tankHit.collider.gameObject);     
 				}
 			}
 		}

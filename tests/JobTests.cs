@@ -202,10 +202,10 @@ public class LevelTests : NewRun
 		Assert.Equal(1, player.counterRL);
 		Assert.Equal(1, player.rlGunBurst);
 		Assert.False(player.rlRocket.activeSelf);
-		Engine.Run(1f);
+		Engine.Run(1.1f);
 		Assert.True(player.rlRocket.activeSelf);
 		player.playAnim();
-		Engine.Run(1f);
+		Engine.Run(1.1f);
 		Assert.Equal(0, player.counterRL);
 		Assert.False(player.rlRocket.activeSelf);
 		player.playAnim();
