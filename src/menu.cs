@@ -67,9 +67,9 @@ public class menu : MonoBehaviour
 	{
 		// Scales x and y separately, so aspect is not kept. At 1920x1080 the scales are 1.5 and
 		// 1.35.
-		float num = (float)Screen.width / native_width;
-		float num2 = (float)Screen.height / native_height;
-		GUI.matrix = Matrix4x4.TRS(new Vector3(0f, 0f, 0f), Quaternion.identity, new Vector3(num, num2, 1f));
+		float scaleX = Screen.width / native_width;
+		float scaleY = Screen.height / native_height;
+		GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(scaleX, scaleY, 1f));
 		// The flag is static, so the interstitial shows once per run, not on every return to the
 		// menu.
 		if (menu.showInterstitalOnce)
@@ -121,7 +121,7 @@ public class menu : MonoBehaviour
 		}
 		else
 		{
-			GUI.DrawTexture(new Rect(0f, 0f, 1280f, 800f), texQuit);
+			GUI.DrawTexture(new Rect(0f, 0f, native_width, native_height), texQuit);
 			if (GUI.Button(new Rect(476f, 500f, 144f, 83f), string.Empty, mySkin.customStyles[1]))
 			{
 				Application.Quit();
@@ -139,7 +139,7 @@ public class menu : MonoBehaviour
 				isBgshow = true;
 				if (isBgshow)
 				{
-					GUI.DrawTexture(new Rect(0f, 0f, 1280f, 800f), blackimage);
+					GUI.DrawTexture(new Rect(0f, 0f, native_width, native_height), blackimage);
 					if (GUI.Button(new Rect(530f, 650f, 220f, 128f), okTex, mySkin.customStyles[0]))
 					{
 						menu.isPlay = false;
@@ -151,7 +151,7 @@ public class menu : MonoBehaviour
 			{
 				// This runs on every OnGUI call while isPlay holds. Each call schedules another
 				// LoadLevel and spinner coroutine, and the first load lands 5 seconds in.
-				GUI.DrawTexture(new Rect(0f, 0f, 1280f, 800f), screenBg);
+				GUI.DrawTexture(new Rect(0f, 0f, native_width, native_height), screenBg);
 				Invoke("LoadLevel", 5f);
 				StartCoroutine_Auto(Load());
 			}

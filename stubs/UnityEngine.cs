@@ -351,6 +351,7 @@ namespace UnityEngine
 			this.z = z;
 		}
 
+		public static Vector3 zero => new Vector3(0f, 0f, 0f);
 		public static Vector3 up => new Vector3(0f, 1f, 0f);
 		internal Num.Vector3 num => new Num.Vector3(x, y, z);
 
