@@ -23,10 +23,9 @@ public class waypoint : MonoBehaviour
 	{
 		if (isRotate)
 		{
-			Vector3 b = wayPointRotation[i - 1];
-			Quaternion quaternion = Quaternion.LookRotation(b - transform.position, Vector3.up);
+			Quaternion targetRotation = Quaternion.LookRotation(wayPointRotation[i - 1] - transform.position, Vector3.up);
 			// At 60 fps the factor is about 0.033, easing toward the target rather than snapping.
-			transform.rotation = Quaternion.Slerp(transform.rotation, quaternion, Time.deltaTime * 2f);
+			transform.rotation = Quaternion.Slerp(transform.rotation, targetRotation, Time.deltaTime * 2f);
 		}
 	}
 
@@ -49,7 +48,7 @@ public class waypoint : MonoBehaviour
 		}
 		if (isClear)
 		{
-			GUI.DrawTexture(new Rect((float)Screen.width * 0.57f, (float)Screen.height * 0.3f, (float)Screen.height * 0.583f, (float)Screen.height * 0.096f), texNextLevel);
+			GUI.DrawTexture(new Rect(Screen.width * 0.57f, Screen.height * 0.3f, Screen.height * 0.583f, Screen.height * 0.096f), texNextLevel);
 			// A new clearWait starts on every OnGUI call while isClear holds.
 			StartCoroutine_Auto(clearWait());
 		}
@@ -82,7 +81,7 @@ public class waypoint : MonoBehaviour
 	public virtual void Main()
 	{
 		// The font is 3.5% of screen height, e.g. 37 at 1080.
-		guiSkin.customStyles[0].fontSize = (int)((float)Screen.height * 0.035f);
+		guiSkin.customStyles[0].fontSize = (int)(Screen.height * 0.035f);
 	}
 
 	private int i;
