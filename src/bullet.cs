@@ -18,15 +18,15 @@ public class bullet : MonoBehaviour
 		{
 			collision.gameObject.SetActive(false);
 			am.gameObject.SetActive(false);
-			GameObject gameObject = Instantiate(prefebExplosion, transform.position, transform.rotation) as GameObject;
-			Destroy(gameObject, 3f);
+			GameObject explosion = Instantiate(prefebExplosion, transform.position, transform.rotation) as GameObject;
+			Destroy(explosion, 3f);
 		}
 		else
 		{
 			collision.gameObject.SetActive(false);
 			am.gameObject.SetActive(false);
-			GameObject gameObject2 = Instantiate(prefebExplosion, transform.position, transform.rotation) as GameObject;
-			Destroy(gameObject2, 3f);
+			GameObject explosion = Instantiate(prefebExplosion, transform.position, transform.rotation) as GameObject;
+			Destroy(explosion, 3f);
 		}
 	}
 
