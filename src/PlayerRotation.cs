@@ -157,8 +157,8 @@ public class PlayerRotation : MonoBehaviour {
 		showbanner = false;
 		
 		counter = 0;
-		// A value of -1 is SleepTimeout.NeverSleep, which keeps the device awake during play.
-		Screen.sleepTimeout = -1; 
+		// SleepTimeout.NeverSleep keeps the device awake during play.
+		Screen.sleepTimeout = SleepTimeout.NeverSleep; 
         
 	}
  	
@@ -381,8 +381,8 @@ public class PlayerRotation : MonoBehaviour {
 				if(PlayerPrefs.GetString("SoundOn")=="True")
 				AudioSource.PlayClipAtPoint (RLFireSound, transform.position);
 			
-				float rla = transform.position.y + 0.05f;
-				character.transform.position = new Vector3(character.transform.position.x, rla, character.transform.position.z);
+				float rlY = transform.position.y + 0.05f;
+				character.transform.position = new Vector3(character.transform.position.x, rlY, character.transform.position.z);
 				rlGunBurst--;
 			}
 			if(rlGunBurst <= 0)
@@ -557,7 +557,7 @@ public class PlayerRotation : MonoBehaviour {
 			// is in progress.
 			if(Time.time > timeReload)
 			{
-				PlayerPrefs.SetInt("SelectedGun", 2);
+				PlayerPrefs.SetInt("SelectedGun", WEAPON_GUN);
 				PlayerPrefs.Save ();
 				SPlayerProperties.GunMachine.SetActive(true);
 			}		

@@ -410,6 +410,11 @@ namespace UnityEngine
 		}
 	}
 
+	public static class SleepTimeout
+	{
+		public const int NeverSleep = -1;
+	}
+
 	public static class Time
 	{
 		public static float time;
